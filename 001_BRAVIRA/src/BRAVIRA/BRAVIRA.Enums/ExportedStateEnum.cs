@@ -1,0 +1,10 @@
+namespace BRAVIRA.Enums
+{
+    public enum ExportedStateEnum
+    {
+        NotExported,
+        Exported,
+        Changed,
+        Deleted
+    }
+}

@@ -1,0 +1,10 @@
+namespace BRAVIRA.Enums
+{
+    public enum IssuedInvoiceItemTypeEnum
+    {
+        ItemTypeNormal,
+        ItemTypeRound,
+        ItemTypeReduce,
+        ItemTypeDiscount
+    }
+}

@@ -1,0 +1,9 @@
+using IdokladSdk.Authentication;
+
+namespace BRAVIRA.RESTApi.Authorization
+{
+    public interface IApiAuthorization
+    {
+        IAuthentication GetCredentials();
+    }
+}

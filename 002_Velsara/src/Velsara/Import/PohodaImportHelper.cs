@@ -1,0 +1,6 @@
+using System.Threading.Tasks;
+
+namespace Velsara.Pohoda
+{
+    public delegate Task CompletEvent(ImportCompletedEventArgs eventArgs);
+}
