@@ -8,6 +8,8 @@ namespace System.Runtime.CompilerServices
 	[AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface | AttributeTargets.Delegate | AttributeTargets.Struct | AttributeTargets.Method, AllowMultiple = false, Inherited = false)]
 	internal sealed partial class NullableContextAttribute : Attribute
 	{
+		public readonly byte Flag;
+
 		/// <summary>
 		/// Initializes a new instance of the <see cref="NullableContextAttribute"/> class.
 		/// </summary>

@@ -65,8 +65,8 @@ namespace Velsara.Pohoda.XML.Doklad
 			try
 			{
                 var relative = FileNameHelper.GetInvoiceFileName(invoice.DocumentNumber);
-				string name = exportDirectoiry + "\\" + relative;
-				var baseDir = Path.GetFullPath(exportDirectoiry + "\\");
+				string name = Path.Combine(exportDirectoiry, relative);
+				var baseDir = Path.GetFullPath(exportDirectoiry + Path.DirectorySeparatorChar);
 				if (!Path.GetFullPath(name).StartsWith(baseDir, StringComparison.OrdinalIgnoreCase))
 				{
 					throw new InvalidOperationException("Číslo dokladu nelze použít jako název souboru: " + invoice.DocumentNumber);

@@ -95,15 +95,15 @@ namespace Velsara.Pohoda
             }
         }
 
-        public static string InputTemporaryFolder => ApplicationDirectoryPath + "\\InputTemp";
+        public static string InputTemporaryFolder => Path.Combine(ApplicationDirectoryPath, "InputTemp");
 
-        public static string OutputTemporaryFolder => ApplicationDirectoryPath + "\\OutputTemp";
+        public static string OutputTemporaryFolder => Path.Combine(ApplicationDirectoryPath, "OutputTemp");
 
         public static string DefaultUser => "Admin";
 
-        public static string ApplicationDirectoryPath => Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\" + ApplicationDirectory;
+        public static string ApplicationDirectoryPath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), ApplicationDirectory);
 
-        public string SettingsFile => $"{ApplicationDirectoryPath}\\ImportSettings.ini";
+        public string SettingsFile => Path.Combine(ApplicationDirectoryPath, "ImportSettings.ini");
 
         public ImportProcess(string pohodaPath)
         {

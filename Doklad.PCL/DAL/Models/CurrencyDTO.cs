@@ -1,0 +1,7 @@
+namespace Doklad.PCL.DAL.Models
+{
+    public class CurrencyDTO
+    {
+        public string Code { get; set; }
+    }
+}

@@ -1,0 +1,25 @@
+namespace Doklad.PCL.DAL.Models
+{
+    public class DocumentAddressApiModelDTO
+    {
+        public string NickName { get; set; }
+
+        public string Firstname { get; set; }
+
+        public string Surname { get; set; }
+
+        public string Street { get; set; }
+
+        public string City { get; set; }
+
+        public string PostalCode { get; set; }
+
+        public int CountryId { get; set; }
+
+        public string IdentificationNumber { get; set; }
+
+        public string VatIdentificationNumber { get; set; }
+
+        public string VatIdentificationNumberSk { get; set; }
+    }
+}

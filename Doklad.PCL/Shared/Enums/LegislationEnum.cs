@@ -1,0 +1,8 @@
+namespace Doklad.PCL.Shared.Enums
+{
+    public enum LegislationEnum
+    {
+        CZ,
+        SK
+    }
+}

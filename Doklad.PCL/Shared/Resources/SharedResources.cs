@@ -1,0 +1,7 @@
+namespace Doklad.PCL.Shared.Resources
+{
+    public static class SharedResources
+    {
+        public static string OutputDocumentProcessingError => "Chyba při zpracování odpovědi Pohody k dokladu.";
+    }
+}
