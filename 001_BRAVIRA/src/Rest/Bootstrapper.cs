@@ -21,7 +21,7 @@ namespace BRAVIRA.RESTApi
             Container.Register(Component.For<IRestApiAccess>().ImplementedBy(typeof(RestApiAccess)).LifestyleTransient());
 
             Container.Register(Component.For<IConfigurationProvider>()
-                .Instance(BRAVIRA.MapperConfiguration.CreateConfiguration()).LifestyleSingleton());
+                .Instance(BRAVIRA.RESTApi.MapperConfiguration.CreateConfiguration()).LifestyleSingleton());
 
             Container.Register(Component.For<IMapper>()
                 .UsingFactoryMethod(x => new Mapper(x.Resolve<IConfigurationProvider>(), x.Resolve))

@@ -2,6 +2,8 @@ namespace Doklad.PCL.DAL.Models
 {
     public class DocumentAddressApiModelDTO
     {
+        public int Id { get; set; }
+
         public string NickName { get; set; }
 
         public string Firstname { get; set; }
@@ -15,6 +17,8 @@ namespace Doklad.PCL.DAL.Models
         public string PostalCode { get; set; }
 
         public int CountryId { get; set; }
+
+        public CountryDTO Country { get; set; }
 
         public string IdentificationNumber { get; set; }
 

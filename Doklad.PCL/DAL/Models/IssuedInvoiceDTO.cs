@@ -35,6 +35,44 @@ namespace Doklad.PCL.DAL.Models
 
         public DocumentAddressApiModelDTO PurchaserDocumentAddress { get; set; }
 
+        public int PurchaserId { get; set; }
+
+        public ContactDTO Purchaser { get; set; }
+
+        public PaymentOptionDTO PaymentOption { get; set; }
+
+        public ConstantSymbolDTO ConstantSymbol { get; set; }
+
+        public string AccountNumber { get; set; }
+
+        public string Iban { get; set; }
+
+        public string Swift { get; set; }
+
+        public int BankId { get; set; }
+
+        public string BankName { get; set; }
+
+        public string BankNumberCode { get; set; }
+
+        public string LanguageCode { get; set; }
+
+        public bool IsVisible { get; set; }
+
+        public int ReportColorValue { get; set; }
+
+        public decimal TotalVat { get; set; }
+
+        public decimal TotalVatHc { get; set; }
+
+        public decimal TotalWithoutVat { get; set; }
+
+        public decimal TotalWithoutVatHc { get; set; }
+
+        public decimal TotalWithVat { get; set; }
+
+        public decimal TotalWithVatHc { get; set; }
+
         public List<IssuedInvoiceItemDTO> IssuedInvoiceItems { get; set; }
     }
 }

@@ -21,5 +21,11 @@ namespace Doklad.PCL.DAL.Models
         public decimal PriceTotalWithVat { get; set; }
 
         public decimal PriceTotalWithVatHc { get; set; }
+
+        public decimal UnitPrice { get; set; }
+
+        public decimal TotalPrice { get; set; }
+
+        public string Links { get; set; }
     }
 }

@@ -1,0 +1,8 @@
+using System;
+
+namespace BRAVIRA.RESTApi.Exceptions
+{
+    public class AuthorizationException : Exception
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Doklad.PCL.DAL.Models
+{
+    public class CountryDTO
+    {
+    }
+}
