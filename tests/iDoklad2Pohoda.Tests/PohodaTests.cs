@@ -70,7 +70,9 @@ namespace iDoklad2Pohoda.Tests
         [Fact]
         public void CreateXmlFileWritesHomeCurrencyInvoice()
         {
-            var xml = Write(Invoice("FV0001", "CZK", Item(0, 0, 242), Item(1, 0, 0.4m)), LegislationEnum.CZ, out _);
+            var invoice = Invoice("FV0001", "CZK", Item(0, 0, 242), Item(1, 0, 0.4m));
+            invoice.ItemsTextPrefix = null;
+            var xml = Write(invoice, LegislationEnum.CZ, out _);
 
             Assert.Equal("FV0001", xml.Descendants(Typ + "numberRequested").Single().Value);
             Assert.Equal("3Fv", xml.Descendants(Inv + "accounting").Single().Value);
@@ -80,6 +82,7 @@ namespace iDoklad2Pohoda.Tests
             Assert.Equal(new[] { "Služba", "Zaokrouhlení" }, xml.Descendants(Inv + "invoiceItem").Select(x => x.Element(Inv + "text").Value));
             Assert.Equal("121", xml.Descendants(Typ + "unitPrice").First().Value);
             Assert.Equal("0.4", xml.Descendants(Typ + "priceRound").Single().Value);
+            Assert.Equal("", xml.Descendants(Inv + "invoiceHeader").Elements(Inv + "text").Single().Value);
         }
 
         [Theory]
@@ -101,7 +104,8 @@ namespace iDoklad2Pohoda.Tests
         [Fact]
         public void CreateXmlFileRefusesNumberLeavingFolder()
         {
-            Assert.Null(Write(Invoice("../../../escaped", "CZK"), LegislationEnum.CZ, out var folder));
+            string folder = null;
+            Assert.Throws<InvalidOperationException>(() => Write(Invoice("../../../escaped", "CZK"), LegislationEnum.CZ, out folder));
             Assert.False(File.Exists(Path.GetFullPath(Path.Combine(folder, "..", "escaped).xml"))));
         }
 
@@ -138,18 +142,23 @@ namespace iDoklad2Pohoda.Tests
             FolderHelper.ClearOrCreateFolder(ImportProcess.OutputTemporaryFolder);
             new FakturaPohoda(ImportProcess.PohodaAcounting, string.Empty, string.Empty, "CZK").CreateXmlFile(Invoice("FV0003", "CZK", Item(0, 0, 242)), ImportProcess.InputTemporaryFolder, LegislationEnum.CZ);
 
-            var result = await Completed(callback => ImportProcess.Run(ImportProcess.DefaultUser, "", Sample.PohodaDatabase, Sample.PohodaPath, callback));
+            var result = await Completed(callback => ImportProcess.Run(ImportProcess.DefaultUser, "heslo", Sample.PohodaDatabase, Sample.PohodaPath, callback));
 
             Assert.Equal(ImportResultStatus.Sucess, result.Status);
             Assert.Equal(new[] { "FV0003" }, result.ExportedInvoiceDocumentNumbers);
             Assert.True(File.Exists(Path.Combine(ImportProcess.ApplicationDirectoryPath, "ImportSettings.ini")));
-            Assert.True(File.Exists(Path.Combine(ImportProcess.ApplicationDirectoryPath, "run.bat")));
+            Assert.DoesNotContain("heslo", File.ReadAllText(Path.Combine(ImportProcess.ApplicationDirectoryPath, "run.bat")));
 
             File.WriteAllText(Path.Combine(ImportProcess.InputTemporaryFolder, FileNameHelper.GetInvoiceFileName("FV0004")), "<inv:invoice xmlns:inv=\"i\"/>");
             result = await Completed(callback => ImportProcess.Run(ImportProcess.DefaultUser, "", Sample.PohodaDatabase, Sample.PohodaPath, callback));
 
             Assert.Equal(ImportResultStatus.Fail, result.Status);
             Assert.Contains("dataPack", result.ImportErrorMessages["FV0004"].Single());
+
+            FolderHelper.ClearOrCreateFolder(ImportProcess.OutputTemporaryFolder);
+            File.Delete(Path.Combine(ImportProcess.InputTemporaryFolder, FileNameHelper.GetInvoiceFileName("FV0003")));
+            result = await Completed(callback => ImportProcess.Run(ImportProcess.DefaultUser, "", Sample.PohodaDatabase, Sample.PohodaPath, callback));
+            Assert.Equal(ImportResultStatus.Fail, result.Status);
         }
 
         [Fact]

@@ -165,7 +165,7 @@ namespace Velsara.Pohoda.XML.Doklad
 					xw.WriteEndElement();
 
 					xw.WriteStartElement("inv", "text", InvNameSpace);
-					var text = invoice.ItemsTextPrefix.Length > 230 ? StringExtension.Truncate(invoice.ItemsTextPrefix, 230) + " ..." : invoice.ItemsTextPrefix;
+					var text = invoice.ItemsTextPrefix?.Length > 230 ? StringExtension.Truncate(invoice.ItemsTextPrefix, 230) + " ..." : invoice.ItemsTextPrefix;
 					xw.WriteRaw(SecurityElement.Escape(text) ?? string.Empty);
 					xw.WriteEndElement();
 
@@ -279,6 +279,7 @@ namespace Velsara.Pohoda.XML.Doklad
 			catch (Exception ex)
 			{
 				System.Diagnostics.Trace.WriteLine(ex.Message);
+				throw;
 			}
 		}
 

@@ -307,7 +307,7 @@ namespace Velsara.Pohoda
         private void CreateRunScript(string fileName)
         {
             var fileContent = new StringBuilder(string.Empty);
-            fileContent.AppendLine($"\"{pohodaPath}\" {GetProcessArguments(user, password)}");
+            fileContent.AppendLine($"\"{pohodaPath}\" {GetProcessArguments("%~1", "%~2")}");
 
             var path = Path.GetDirectoryName(SettingsFile) + "/run.bat";
             using (StreamWriter streamWriter = new StreamWriter(path, false, ApplicationConstants.DefaultEncoding))
@@ -348,7 +348,7 @@ namespace Velsara.Pohoda
                 }
             }
 
-            eventArgs.Status = results.Any() && !results.All(x => !x)
+            eventArgs.Status = results.Any()
                 ? results.All(x => x)
                     ? ImportResultStatus.Sucess
                     : ImportResultStatus.Fail
