@@ -15,7 +15,7 @@ namespace BRAVIRA.RESTApi
 
         Task<List<IssuedInvoiceDTO>> GetAllInvoicesExpandedAsync(DateTime startTime, DateTime endTime);
 
-        Task<int> GetInvoicesCountInSeasonAsync(DateTime? startDate, DateTime? endSate);
+        Task<int> GetInvoicesCountInSeasonAsync(DateTime? startDate, DateTime? endDate);
 
         Task<ContactDTO> GetAgendaContactAsync();
 

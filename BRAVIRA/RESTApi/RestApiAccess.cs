@@ -117,8 +117,7 @@ namespace BRAVIRA.RESTApi
                 .GetAsync()
                 .ConfigureAwait(false);
 
-            var result1 = Mapper.Map<ContactDTO>(result.Data);
-            return result1;
+            return Mapper.Map<ContactDTO>(result.Data);
         }
 
         public async Task<bool> UpdateExportedFlagAsync(ExportedStateEnum exportedState, IEnumerable<int> invoiceIds)

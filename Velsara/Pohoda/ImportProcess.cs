@@ -74,7 +74,7 @@ namespace Velsara.Pohoda
 
         public static string PohodaAcounting => new FakturaPohoda().Accounting;
 
-        public static string PohodaDBFileName =>  $"(vase_ic)_{DateTime.Now.Year.ToString()}.mdb";
+        public static string PohodaDBFileName =>  $"(vase_ic)_{DateTime.Now.Year}.mdb";
 
         public static string DefaultPohodaPath
         {
@@ -246,7 +246,7 @@ namespace Velsara.Pohoda
             accountingList.Clear();
             accountingList.Add(new Accounting
             {
-                PokladniAgendaId = 3,
+                PokladniAgendaId = (int)Accounting.PokladniAgenda.VydaneFaktury,
                 Key = "",
                 Name = "Nepoužívat"
             });

@@ -6,6 +6,7 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Xml;
 using System.Xml.Linq;
+using Doklad.PCL.Shared.GlobalConstants;
 
 
 namespace Velsara.Pohoda
@@ -21,7 +22,7 @@ namespace Velsara.Pohoda
                 IgnoreWhitespace = true
             };
 
-            using (var streamReader = new StreamReader(filePath, Encoding.GetEncoding("Windows-1250")))
+            using (var streamReader = new StreamReader(filePath, ApplicationConstants.DefaultEncoding))
             using (var reader = XmlReader.Create(streamReader, readerSettings))
             {
                 while (await reader.ReadAsync())

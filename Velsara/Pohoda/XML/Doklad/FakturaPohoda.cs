@@ -294,7 +294,7 @@ namespace Velsara.Pohoda.XML.Doklad
         private string GetExchangeRateAmount(IssuedInvoiceDTO invoice, LegislationEnum legistlation)
         {
             return ToDecimaString(
-                (decimal)(int)(legistlation == LegislationEnum.SK
+                (int)(legistlation == LegislationEnum.SK
                     ? invoice.ExchangeRate
                     : invoice.ExchangeRateAmount));
         }
